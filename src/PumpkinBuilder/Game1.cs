@@ -112,13 +112,13 @@ namespace PumpkinBuilder
 
             #region Set Vertex Declarations
 
-            positionColorVertexDeclaration = new VertexDeclaration(graphics.GraphicsDevice, VertexPositionColor.VertexElements);
+            positionColorVertexDeclaration = VertexPositionColor.VertexDeclaration;
 
             #endregion
 
             #region Basic Effect - Quad Initialization
 
-            b = new BasicEffect(graphics.GraphicsDevice, null);
+            b = new BasicEffect(graphics.GraphicsDevice);
             b.VertexColorEnabled = true;
 
             #endregion
@@ -320,14 +320,13 @@ namespace PumpkinBuilder
 
 
             GraphicsDevice.Clear(Color.CornflowerBlue);
-            GraphicsDevice.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
-            GraphicsDevice.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
+            GraphicsDevice.SamplerStates[0] = SamplerState.LinearWrap;
 
             #region Render Setup
 
             SceneRenderer.SetActiveTexture(null);
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
 
             SceneRenderer.IniFrame(false);
 
@@ -367,7 +366,7 @@ namespace PumpkinBuilder
 
                 SceneRenderer.SetActiveTexture(null);
 
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
 
                 SceneRenderer.IniFrame(false);
             }
