@@ -353,14 +353,6 @@ class MenuDrawer
             }
         }
 
-        // In the confirmation, B only cancels the prompt. The check below excludes B while the
-        // prompt is open, so the same press does not also close the menu.
-        if (confirmExit && ControlManager.PressedButton(ControlManager.ActiveMenuIndex, Buttons.B))
-        {
-            exitConfirmIndex = 0;
-            confirmExit = false;
-        }
-
         // Start or Back closes the menu from any state and clears the pending quit prompt, so the
         // prompt does not come back when the menu reopens.
         if (ControlManager.PressedStart(ControlManager.ActiveMenuIndex) || ControlManager.PressedBackButton(ControlManager.ActiveMenuIndex) 
@@ -369,6 +361,14 @@ class MenuDrawer
             isOpen = false;
             confirmExit = false;
             exitConfirmIndex = 0;
+        }
+
+        // In the confirmation, B only cancels the prompt. It comes after the check above, which
+        // excludes B while the prompt is open, so the same press does not also close the menu.
+        if (confirmExit && ControlManager.PressedButton(ControlManager.ActiveMenuIndex, Buttons.B))
+        {
+            exitConfirmIndex = 0;
+            confirmExit = false;
         }
     }
 
