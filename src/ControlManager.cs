@@ -11,8 +11,8 @@ static class ControlManager
     // What a controller reports. Tests hand in their own reader here.
     public static Func<PlayerIndex, GamePadState> ReadController = KeyboardGamePad.GetState;
 
-    static GamePadState[] m_current = new GamePadState[4];
-    static GamePadState[] m_previous = new GamePadState[4];
+    static GamePadState[] m_current;
+    static GamePadState[] m_previous;
 
     // The controller that joined, -1 until someone does.
     static int m_iActiveMenuIndex;
