@@ -403,12 +403,12 @@ class MenuDrawer
                 if (i == 0)
                 {
                     const string noText = "NO";
-                    SceneRenderer.DrawString(fonts.MENUFONT, noText, -new Vector2(SceneRenderer.GetStringWidth(fonts.MENUFONT, "no") / 2, m_bg.SurfaceScale.Y / 2) + m_bg.Position + new Vector2(0, 150), fontColor);
+                    SceneRenderer.DrawString(fonts.MENUFONT, noText, -new Vector2(SceneRenderer.GetStringWidth(fonts.MENUFONT, noText) / 2, m_bg.SurfaceScale.Y / 2) + m_bg.Position + new Vector2(0, 150), fontColor);
                 }
                 else
                 {
                     const string yesText = "YES";
-                    SceneRenderer.DrawString(fonts.MENUFONT, yesText, -new Vector2(SceneRenderer.GetStringWidth(fonts.MENUFONT, "yes") / 2, m_bg.SurfaceScale.Y / 2) + m_bg.Position + new Vector2(0, 180), fontColor);
+                    SceneRenderer.DrawString(fonts.MENUFONT, yesText, -new Vector2(SceneRenderer.GetStringWidth(fonts.MENUFONT, yesText) / 2, m_bg.SurfaceScale.Y / 2) + m_bg.Position + new Vector2(0, 180), fontColor);
                 }
             }
 

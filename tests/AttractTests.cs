@@ -50,7 +50,7 @@ public class AttractTests
 
             F.Step(100, 295);
             Assert.Equal(1, title.Alpha);
-            Assert.Equal(400, GameFixture.Field<int>(start, "switchTime"));
+            Assert.Equal(400, GameFixture.Field<float>(start, "switchTime"));
 
             // 32.5 s: half faded out.
             F.Step(100, 26);
@@ -66,7 +66,7 @@ public class AttractTests
 
             F.Step(100, 25);
             Assert.Equal(1, prompt.Alpha);
-            Assert.InRange(GameFixture.Field<int>(start, "switchTime"), 1350, 1450);
+            Assert.InRange(GameFixture.Field<float>(start, "switchTime"), 1350, 1450);
         });
     }
 

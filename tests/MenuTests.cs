@@ -127,6 +127,13 @@ public class MenuTests
             Assert.Same(song, MediaPlayer.Queue.ActiveSong);
             F.Step(100, 10);
             Assert.Equal(1, MediaPlayer.Volume);
+
+            // Unpausing after a finished fade-out must resume the paused player too.
+            Game1.PauseSong();
+            F.Step(100, 11);
+            Assert.Equal(MediaState.Paused, MediaPlayer.State);
+            Game1.UnpauseSong();
+            Assert.Equal(MediaState.Playing, MediaPlayer.State);
         });
     }
 

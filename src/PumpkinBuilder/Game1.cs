@@ -444,6 +444,11 @@ namespace PumpkinBuilder
         public static void UnpauseSong()
         {
             m_bIsPlaying = true;
+            // A finished fade-out paused the player, so resume it for the fade-in to be heard.
+            if (MediaPlayer.State == MediaState.Paused)
+            {
+                MediaPlayer.Resume();
+            }
 
 
         }

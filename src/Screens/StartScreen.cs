@@ -33,7 +33,7 @@ namespace Screens
         int m_iLastMotion;
         List<Ghost> m_ghosts;
         Renderer.SpriteImage m_img;
-        int switchTime;
+        float switchTime;
         bool wasTrial;
 
         Renderer.RenderSprite buttonX;
@@ -490,7 +490,7 @@ namespace Screens
         }
         
         int timer;
-        int pumpkinTimer;
+        float pumpkinTimer;
 
         int flashTimer;
         float pow;
@@ -565,7 +565,7 @@ namespace Screens
                         // From 30 s on, the shuffle interval grows by 1 ms for every 10 ms played.
                         // Over the 10 seconds up to 40 s it goes from 400 to about 1400 ms, then
                         // stops growing.
-                        switchTime += (int)(gameTime.ElapsedMilli / 10f);
+                        switchTime += gameTime.ElapsedMilli / 10f;
                         if (liveTime < 35000)
                         {
                             m_pressA.Alpha = 1 - ((float)liveTime - 30000) / 5000;
