@@ -40,7 +40,7 @@ namespace PumpkinBuilder
         GraphicsDeviceManager graphics;
         SpriteBatch spriteBatch;
         static List<Screen> m_stkScreens;
-        static BasicEffect b;
+        static BasicEffect basicEffect;
         VertexDeclaration positionColorVertexDeclaration;
 
         Matrix worldMatrix;
@@ -118,8 +118,8 @@ namespace PumpkinBuilder
 
             #region Basic Effect - Quad Initialization
 
-            b = new BasicEffect(graphics.GraphicsDevice);
-            b.VertexColorEnabled = true;
+            basicEffect = new BasicEffect(graphics.GraphicsDevice);
+            basicEffect.VertexColorEnabled = true;
 
             #endregion
 
@@ -131,7 +131,7 @@ namespace PumpkinBuilder
             // Scales the viewport height to a fixed 1280-unit width. At 1024x768 this gives
             // 1280/1024*768 = 960, so the rect starts at y = (768-960)/2 = -96 and keeps the scene
             // centred. At 1280x720 it is 720 with y = 0.
-            float viewportHeight = (((float)1280) / ((float)GraphicsDevice.Viewport.Width)) * ((float)GraphicsDevice.Viewport.Height);
+            float viewportHeight = 1280f / GraphicsDevice.Viewport.Width * GraphicsDevice.Viewport.Height;
             projectionRect = new Rectangle(0, (int)((GraphicsDevice.Viewport.Height - viewportHeight) / 2f), 1280, (int)viewportHeight);
             // Bottom and top are passed swapped so that world y grows downward, as in screen
             // space.
@@ -150,9 +150,9 @@ namespace PumpkinBuilder
 
             #endregion
 
-            b.World = worldMatrix;
-            b.View = viewMatrix;
-            b.Projection = projectionMatrix;
+            basicEffect.World = worldMatrix;
+            basicEffect.View = viewMatrix;
+            basicEffect.Projection = projectionMatrix;
 
             m_stkScreens = new List<Screen>();
 
@@ -168,7 +168,7 @@ namespace PumpkinBuilder
 
 
             spriteBatch = new SpriteBatch(GraphicsDevice);
-            SceneRenderer.SetGraphicsDevice(GraphicsDevice, b, spriteBatch, Content);
+            SceneRenderer.SetGraphicsDevice(GraphicsDevice, basicEffect, spriteBatch, Content);
 
             SpriteManager.Initialize(GraphicsDevice, Content);
 
