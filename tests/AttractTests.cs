@@ -82,9 +82,9 @@ public class AttractTests
             for (int i = 0; i < 100; i++)
             {
                 float alpha = lights[0].Alpha;
-                float target = GameFixture.Field<float>(start, "pow");
+                float target = GameFixture.Field<float>(start, "targetAlpha");
                 F.Step(16);
-                float newTarget = GameFixture.Field<float>(start, "pow");
+                float newTarget = GameFixture.Field<float>(start, "targetAlpha");
 
                 // A new target sets the pace to reach it in 100 ms: 16% of the way in 16 ms.
                 if (newTarget != target)

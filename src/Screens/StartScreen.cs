@@ -160,9 +160,9 @@ namespace Screens
             // The distance from the top of the visible window to the top of the selected row, in
             // source pixels, divided by factor to turn it into screen pixels.
             // UpdateSelectorHighlights repeats this and must stay in step with it.
-            int temp = (int)((bodyPartSizes[piece].Y * partVerticalIndexes[piece] - bodyPartMenuPieces[piece].GetSpriteImage().Y) / (bodyPartMenuPieces[0].GetSpriteImage().Width / 128f));
+            int rowOffset = (int)((bodyPartSizes[piece].Y * partVerticalIndexes[piece] - bodyPartMenuPieces[piece].GetSpriteImage().Y) / (bodyPartMenuPieces[0].GetSpriteImage().Width / 128f));
 
-            m_selectorHighlight.Position = bodyPartMenuPieces[piece].Position - bodyPartMenuPieces[piece].SurfaceScale / 2 + m_selectorHighlight.SurfaceScale / 2 + new Vector2(0, temp);
+            m_selectorHighlight.Position = bodyPartMenuPieces[piece].Position - bodyPartMenuPieces[piece].SurfaceScale / 2 + m_selectorHighlight.SurfaceScale / 2 + new Vector2(0, rowOffset);
             
             m_pumpkinHighlight = Renderer.SpriteManager.GetSprite("images/whitesquare", Renderer.SceneRenderer.GetScreenDim() / 2, -2f);
             m_pumpkinHighlight.Color = Color.Cyan;
@@ -421,9 +421,8 @@ namespace Screens
 
             if (m_iLastMotion == 1)
             {
-                //count = highest number you can see for given Piece
-                int count = (int)Math.Floor((bodyPartMenuPieces[piece].GetSpriteImage().Y + bodyPartMenuPieces[piece].GetSpriteImage().Height) / bodyPartSizes[piece].Y) - 1;
-                if (partVerticalIndexes[piece] > count)
+                int lastVisibleRow = (int)Math.Floor((bodyPartMenuPieces[piece].GetSpriteImage().Y + bodyPartMenuPieces[piece].GetSpriteImage().Height) / bodyPartSizes[piece].Y) - 1;
+                if (partVerticalIndexes[piece] > lastVisibleRow)
                 {
                     // The selected row is below the visible window, so the window scrolls until
                     // the bottom of that row plus a 60-pixel margin lines up with its bottom edge.
@@ -437,8 +436,7 @@ namespace Screens
             }
             else if (m_iLastMotion == -1)
             {
-                //count = lowest number you can see for given piece
-                int count = (int)Math.Floor((bodyPartMenuPieces[piece].GetSpriteImage().Y / bodyPartSizes[piece].Y)) + 1;
+                int firstVisibleRow = (int)Math.Floor((bodyPartMenuPieces[piece].GetSpriteImage().Y / bodyPartSizes[piece].Y)) + 1;
                 if (partVerticalIndexes[piece] == 0)
                 {
                     bodyPartMenuPieces[piece].GetSpriteImage().Y = 0;
@@ -449,7 +447,7 @@ namespace Screens
                     // bottom, with no margin.
                     bodyPartMenuPieces[piece].GetSpriteImage().Y = (partVerticalIndexes[piece] + 1) * (int)bodyPartSizes[piece].Y - (int)bodyPartMenuPieces[piece].GetSpriteImage().Height;
                 }
-                else if (partVerticalIndexes[piece] < count)
+                else if (partVerticalIndexes[piece] < firstVisibleRow)
                 {
                     // The selected row is above the visible window, so it is placed 60 source
                     // pixels below the window's top.
@@ -459,8 +457,8 @@ namespace Screens
 
             // Same conversion as in the constructor: the row's offset in the window, scaled down
             // to screen pixels.
-            int temp = (int)((bodyPartSizes[piece].Y * partVerticalIndexes[piece] - bodyPartMenuPieces[piece].GetSpriteImage().Y) / factor);
-            m_selectorHighlight.Position = bodyPartMenuPieces[piece].Position - bodyPartMenuPieces[piece].SurfaceScale / 2 + m_selectorHighlight.SurfaceScale / 2 + new Vector2(0, temp);
+            int rowOffset = (int)((bodyPartSizes[piece].Y * partVerticalIndexes[piece] - bodyPartMenuPieces[piece].GetSpriteImage().Y) / factor);
+            m_selectorHighlight.Position = bodyPartMenuPieces[piece].Position - bodyPartMenuPieces[piece].SurfaceScale / 2 + m_selectorHighlight.SurfaceScale / 2 + new Vector2(0, rowOffset);
         }
 
         /// <summary>
@@ -472,8 +470,8 @@ namespace Screens
             piece = 0;
             while (piece < bodyPartMenuPieces.Count)
             {
-                int height = (int)(bodyPartMenuPieces[piece].Texture.Height / bodyPartSizes[piece].Y);
-                partVerticalIndexes[piece] = (int)Renderer.SceneRenderer.GetRand(0, height);
+                int rowCount = (int)(bodyPartMenuPieces[piece].Texture.Height / bodyPartSizes[piece].Y);
+                partVerticalIndexes[piece] = (int)Renderer.SceneRenderer.GetRand(0, rowCount);
 
                 UpdatePiece();
 
@@ -489,11 +487,11 @@ namespace Screens
             m_pumpkinHighlight.Position = bodyPartPumpkinPieces[piece].Position;
         }
         
-        int timer;
+        int fogTimer;
         float pumpkinTimer;
 
         int flashTimer;
-        float pow;
+        float targetAlpha;
         float speed;
         int liveTime;
         public override void Update(TimeTracker gameTime)
@@ -524,8 +522,8 @@ namespace Screens
             if (flashTimer > 100)
             {
                 flashTimer -= 100;
-                pow = Renderer.SceneRenderer.GetRand(0.5f, 1);
-                speed = ((pow - bodyPartPumpkinPiecesLight[0].Alpha) / 100);
+                targetAlpha = Renderer.SceneRenderer.GetRand(0.5f, 1);
+                speed = ((targetAlpha - bodyPartPumpkinPiecesLight[0].Alpha) / 100);
             }
             for (int i = 0; i < bodyPartPumpkinPiecesLight.Count; i++)
             {
@@ -596,23 +594,23 @@ namespace Screens
             }
             if (menu.Fog == true)
             {
-                timer += gameTime.ElapsedMilli;
+                fogTimer += gameTime.ElapsedMilli;
                 // Spawns one pair of fog puffs every 40 ms. The loop catches up after long frames.
-                while (timer > 40)
+                while (fogTimer > 40)
                 {
-                    float tempY = Renderer.SceneRenderer.GetRand(400, Renderer.SceneRenderer.GetScreenDim().Y);
+                    float spawnY = Renderer.SceneRenderer.GetRand(400, Renderer.SceneRenderer.GetScreenDim().Y);
                     // Puffs from the left start lower on screen and can move faster. At y = 400
                     // their speed is 100..200, and each extra pixel down adds 0.5 to the maximum.
-                    float dist = (((tempY - 400) * .5f) + 200);
-                    Renderer.ParticleManager.GetParticle().Initialize(m_img, new Vector2(-50, tempY), Renderer.SceneRenderer.GetRand(9, 10), (int)Renderer.SceneRenderer.GetRand(2000, 4000), new Vector2(Renderer.SceneRenderer.GetRand(100, dist), 0), true, Color.Gray, Color.Gray, 100, 200, false, new Vector2(0, 70), Renderer.SceneRenderer.GetRand(0, (float)Math.PI * 2), 0f);
+                    float maxSpeed = (((spawnY - 400) * .5f) + 200);
+                    Renderer.ParticleManager.GetParticle().Initialize(m_img, new Vector2(-50, spawnY), Renderer.SceneRenderer.GetRand(9, 10), (int)Renderer.SceneRenderer.GetRand(2000, 4000), new Vector2(Renderer.SceneRenderer.GetRand(100, maxSpeed), 0), true, Color.Gray, Color.Gray, 100, 200, false, new Vector2(0, 70), Renderer.SceneRenderer.GetRand(0, (float)Math.PI * 2), 0f);
 
-                    tempY = Renderer.SceneRenderer.GetRand(400, Renderer.SceneRenderer.GetScreenDim().Y);
+                    spawnY = Renderer.SceneRenderer.GetRand(400, Renderer.SceneRenderer.GetScreenDim().Y);
                     // Puffs from the right use the full slope, so at the bottom they can be faster
                     // than those from the left.
-                    dist = (tempY - 400) + 200;
-                    Renderer.ParticleManager.GetParticle().Initialize(m_img, new Vector2(Renderer.SceneRenderer.GetScreenDim().X + 50, tempY), Renderer.SceneRenderer.GetRand(9, 10), (int)Renderer.SceneRenderer.GetRand(2000, 4000), new Vector2(Renderer.SceneRenderer.GetRand(-dist, -100), 0), true, Color.Gray, Color.Gray, 100, 200, false, new Vector2(0, 70), Renderer.SceneRenderer.GetRand(0, (float)Math.PI * 2), 0f);
+                    maxSpeed = (spawnY - 400) + 200;
+                    Renderer.ParticleManager.GetParticle().Initialize(m_img, new Vector2(Renderer.SceneRenderer.GetScreenDim().X + 50, spawnY), Renderer.SceneRenderer.GetRand(9, 10), (int)Renderer.SceneRenderer.GetRand(2000, 4000), new Vector2(Renderer.SceneRenderer.GetRand(-maxSpeed, -100), 0), true, Color.Gray, Color.Gray, 100, 200, false, new Vector2(0, 70), Renderer.SceneRenderer.GetRand(0, (float)Math.PI * 2), 0f);
 
-                    timer -= 40;
+                    fogTimer -= 40;
                 }
             }
 
