@@ -205,8 +205,7 @@ namespace Screens
                 fileName += "mouth";
             }
 
-            Renderer.RenderSprite toReturn = Renderer.SpriteManager.GetSprite(fileName, new Vector2(), 15f);
-            return toReturn;
+            return Renderer.SpriteManager.GetSprite(fileName, new Vector2(), 15f);
         }
 
         public Renderer.RenderSprite GetIndividualIndexSprite(Renderer.RenderSprite baseImage, int pieceNum, int verticalIndex)
@@ -231,10 +230,10 @@ namespace Screens
 
             // Keeps the current flicker alpha across the rebuild, so changing a design doesn't
             // make the light jump.
-            float tempAlpha = bodyPartPumpkinPiecesLight[piece].Alpha;
+            float flickerAlpha = bodyPartPumpkinPiecesLight[piece].Alpha;
             bodyPartPumpkinPiecesLight[piece] = GetIndividualIndexSprite(bodyPartMenuPieces[piece], piece, partVerticalIndexes[piece]);
             bodyPartPumpkinPiecesLight[piece].BlendAdditive = true;
-            bodyPartPumpkinPiecesLight[piece].Alpha = tempAlpha;
+            bodyPartPumpkinPiecesLight[piece].Alpha = flickerAlpha;
             bodyPartPumpkinPiecesLight[piece].Depth = bodyPartPumpkinPiecesLight[piece].Depth + .1f;
             bodyPartPumpkinPiecesLight[piece].Position = m_pumpkin.Position - bodyPartOffsets[piece];
         }
@@ -505,15 +504,14 @@ namespace Screens
             // from the locked image.
             if (wasTrial != PumpkinBuilder.Game1.IsTrial())
             {
-                int tempPiece = piece;
+                int selectedPiece = piece;
                 piece = 0;
-                // Four parts, matching the four built in the constructor.
-                while (piece < 4)
+                while (piece < bodyPartMenuPieces.Count)
                 {
                     UpdatePiece();
                     piece++;
                 }
-                piece = tempPiece;
+                piece = selectedPiece;
             }
             wasTrial = PumpkinBuilder.Game1.IsTrial();
             // Candle flicker: every 100 ms a new target brightness between 0.5 and 1 is chosen.
